@@ -137,7 +137,7 @@ namespace Movipas
             InitHiScore();
 
             //セーブデータを読み込む
-            BinaryReader reader = new BinaryReader(StorageComponent.OpenFile(Resources.FileName, true));
+            using BinaryReader reader = new BinaryReader(StorageComponent.OpenFile(Resources.FileName, true));
 
             int length = HiScores.Length;
 
@@ -208,7 +208,7 @@ namespace Movipas
             }
 
             // The write order must mirror LoadHiScore: header, version, scores, level, footer.
-            BinaryWriter writer = new BinaryWriter(stream);
+            using BinaryWriter writer = new BinaryWriter(stream);
 
             WriteSignature(writer, Resources.FileHeader);
             writer.Write(Util.FileVersion);

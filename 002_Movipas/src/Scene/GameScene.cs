@@ -477,7 +477,7 @@ namespace Movipas.Scene
                 if (Mode == GameMode.Main)
                 {
                     Util.PauseComponent.PadState = Util.CurrentPadState;
-                    Util.PauseComponent.PlayerIndex = Util.ControllerIndex;
+                    Util.PauseComponent.PlayerIndex = (PlayerIndex)Util.ControllerIndex;
                 }
                 else
                 {

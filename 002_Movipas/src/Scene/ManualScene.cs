@@ -5,7 +5,6 @@ namespace Movipas.Scene
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Input;
 	using UtilityLibrary;
-	using UtilityLibrary.Graphics;
 	using UtilityLibrary.Input;
 
 	public class ManualScene : SceneComponent
