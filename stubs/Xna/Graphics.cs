@@ -77,7 +77,7 @@ namespace Microsoft.Xna.Framework.Graphics
 			ScissorRectangle = new Rectangle(0, 0, width, height);
 		}
 		public Viewport Viewport { get; private set; }
-		public Rectangle ScissorRectangle { get; set; }
+		public Rectangle ScissorRectangle { get; private set; }
 		/// <summary>
 		/// Stand-in only: the draw calls of the frame drawn last.
 		/// </summary>
