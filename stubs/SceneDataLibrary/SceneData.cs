@@ -37,6 +37,7 @@ namespace SceneDataLibrary
 		private class PlayData
 		{
 			public List<Frame> Frames;
+			public TimeSpan Length;
 			public TimeSpan Position;
 		}
 
@@ -66,7 +67,7 @@ namespace SceneDataLibrary
 			{
 				throw new ArgumentException("No sequence \"" + name + "\" in this scene.", "name");
 			}
-			playing.Add(new PlayData { Frames = frames });
+			playing.Add(new PlayData { Frames = frames, Length = TimeSpan.FromTicks(frames.Sum(frame => frame.Duration.Ticks)) });
 		}
 
 		/// <summary>
@@ -76,8 +77,7 @@ namespace SceneDataLibrary
 		{
 			foreach (PlayData play in playing)
 			{
-				TimeSpan length = TimeSpan.FromTicks(play.Frames.Sum(frame => frame.Duration.Ticks));
-				play.Position = TimeSpan.FromTicks((play.Position + elapsedTime).Ticks % length.Ticks);
+				play.Position = TimeSpan.FromTicks((play.Position + elapsedTime).Ticks % play.Length.Ticks);
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 		}
 		public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
 		{
-			return Begin(new StorageDevice());
+			return BeginShowStorageDeviceSelector(callback, state);
 		}
 		public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) { return (StorageDevice)End(result); }
 

@@ -14,6 +14,11 @@ namespace Movipas.Tests
             return () => Assert.Contains(Drawn, d => d.Texture?.Name == asset);
         }
 
+        private static int LastFrame(string output)
+        {
+            return int.Parse(Regex.Match(Last(output, "frame"), "frame (\\d+)").Groups[1].Value);
+        }
+
         [Fact]
         public void TheManualTurnsItsPagesAndReturnsToTheTitle()
         {
@@ -44,7 +49,7 @@ namespace Movipas.Tests
             string output = game.StandardOutput.ReadToEnd();
             game.WaitForExit();
             Assert.Equal(0, game.ExitCode);
-            Assert.InRange(int.Parse(Regex.Match(Last(output, "frame"), "frame (\\d+)").Groups[1].Value), 150, 300);
+            Assert.InRange(LastFrame(output), 150, 300);
         }
 
         [Fact]
@@ -65,7 +70,7 @@ namespace Movipas.Tests
             Assert.Contains("message: Error | FW.Content.ContentLoadException: Error loading \"Title/BG\"", output);
             Assert.DoesNotContain("sound: Title", output);
             Assert.False(reachedEnd);
-            Assert.InRange(int.Parse(Regex.Match(Last(output, "frame"), "frame (\\d+)").Groups[1].Value), 60, 100);
+            Assert.InRange(LastFrame(output), 60, 100);
         }
     }
 }
