@@ -85,13 +85,13 @@ namespace UtilityLibrary
 			switch (mode) {
 				case Mode.FadeIn:
 					// Alpha falls from 255 to 0 as restTime runs down; e.g. 250 ms left of 1000 ms
-					// gives 250*255/1000 = 63. A zero total time divides by zero here.
-					alpha = (byte)(restTime.Ticks * byte.MaxValue / totalTime.Ticks);
+					// gives 250*255/1000 = 63. A zero total time has nothing left to show.
+					alpha = (byte)(totalTime > TimeSpan.Zero ? restTime.Ticks * byte.MaxValue / totalTime.Ticks : 0x00);
 					break;
 				case Mode.FadeOut:
 					// Alpha rises with elapsed time; 750 ms elapsed of 1000 ms gives 750*255/1000
-					// = 191.
-					alpha = (byte)((totalTime.Ticks - restTime.Ticks) * byte.MaxValue / totalTime.Ticks);
+					// = 191. A zero total time covers the screen at once.
+					alpha = (byte)(totalTime > TimeSpan.Zero ? (totalTime.Ticks - restTime.Ticks) * byte.MaxValue / totalTime.Ticks : byte.MaxValue);
 					break;
 				// After a fade-out the screen stays fully covered until FadeEnd moves on;
 				// FadeInEnd draws nothing.

@@ -110,9 +110,11 @@ namespace Movipas
         /// </summary>
         protected override void UnloadContent()
         {
-            // The SpriteBatch is disposed, and the music stopped, before the base unload.
+            // The SpriteBatch is disposed, the music stopped and the scene's own content unloaded,
+            // before the base unload.
             this.SpriteBatch.Dispose();
             this.StopBGM();
+            this.Content.Unload();
             base.UnloadContent();
         }
         #endregion
@@ -146,6 +148,7 @@ namespace Movipas
             if (this.BGMCue != null)
             {
                 UtilityLibrary.SoundComponent.Stop(this.BGMCue);
+                this.BGMCue = null;
             }
         }
 

@@ -141,9 +141,9 @@ namespace Movipas
 
             int length = HiScores.Length;
 
-            // The minimum size is header (6 bytes, assuming a 3-character signature), version (2),
-            // scores (4 each) and footer, which does not include the level byte.
-            if (reader.BaseStream.Length < 6 + length * 4 + 4)
+            // The minimum size is header (2 bytes a character), version (2), scores (4 each) and
+            // footer (2 bytes a character); it does not include the level byte.
+            if (reader.BaseStream.Length < (Resources.FileHeader.Length + Resources.FileFooter.Length) * 2 + 2 + length * 4)
             {
                 // On every early return, the default high scores set above remain in place.
                 return;

@@ -49,6 +49,15 @@ namespace Microsoft.Xna.Framework.Content
 			return (T)asset;
 		}
 
+		public void Unload()
+		{
+			foreach (IDisposable asset in loaded.Values.OfType<IDisposable>())
+			{
+				asset.Dispose();
+			}
+			loaded.Clear();
+		}
+
 		private object Read(Type type, string path, string name)
 		{
 			if (type == typeof(Texture2D))

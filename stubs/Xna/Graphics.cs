@@ -108,7 +108,8 @@ namespace Microsoft.Xna.Framework.Graphics
 		public int Width { get; private set; }
 		public int Height { get; private set; }
 		public void SetData<T>(T[] data) where T : struct { }
-		public void Dispose() { }
+		public bool IsDisposed { get; private set; }
+		public void Dispose() { IsDisposed = true; }
 	}
 
 	public class RenderTarget2D

@@ -178,10 +178,14 @@ namespace Movipas.Tests
         [Fact]
         public void PauseThenGoToTitle()
         {
-            string output = Run(ToGame, "Start", "wait 2", "Down", "A", "wait 40");
+            Microsoft.Xna.Framework.Graphics.Texture2D panel = null;
+            string output = Run(ToGame, (Action)(() => panel = (Microsoft.Xna.Framework.Graphics.Texture2D)Field(Game, "panelTexture")),
+                "Start", "wait 2", "Down", "A", "wait 40");
             string pause = output.Substring(output.IndexOf("\"PAUSE\""));
             Assert.Contains("\"GO TO TITLE\" #FFFFFFFF", pause);
             Assert.Contains("sound: Title", pause);
+            // The game scene's own content goes with it.
+            Assert.True(panel.IsDisposed);
         }
     }
 }

@@ -110,11 +110,21 @@ namespace Movipas.Tests
                 script.Add("wait 8");
                 script.Add((Action)(() => alphas.Add(FadeAlpha())));
             }
+            int instant = -1;
+            script.Add((Action)(() =>
+            {
+                // A fade of no length started after the fade's update still draws.
+                Drawn.Clear();
+                Util.FadeComponent.FadeOutStart(TimeSpan.Zero, Microsoft.Xna.Framework.Graphics.Color.Black);
+                Util.FadeComponent.Draw(new GameTime(TimeSpan.Zero, TimeSpan.Zero));
+                instant = FadeAlpha();
+            }));
             string output = Run(script.ToArray());
+            Assert.Equal(255, instant);
             // Fade-out while the logo stays, then fade-in over the title.
             Assert.True(alphas[0] < alphas[1] && alphas[1] < alphas[2] && alphas[2] < alphas[3], string.Join(",", alphas));
             Assert.True(alphas[4] > alphas[5] && alphas[5] > alphas[6] && alphas[6] > alphas[7], string.Join(",", alphas));
-            Assert.Equal(0, FadeAlpha());
+            Assert.Equal(0, alphas[7]);
             Assert.Contains("sound: Title", output);
         }
     }

@@ -75,7 +75,7 @@ namespace Movipas.Tests
         {
             Guide.SimulateTrialMode = false;
             Directory.CreateDirectory(Path.GetDirectoryName(SaveFilePath));
-            File.WriteAllBytes(SaveFilePath, Valid().Take(Resources.FileHeader.Length * 2 + 6).ToArray());
+            File.WriteAllBytes(SaveFilePath, Valid().SkipLast(1).ToArray());
             string output = Run(ToMenu, "wait 10");
             Assert.False(Util.StorageComponent.IsConnected);
             Assert.DoesNotContain("GAME START", output);
@@ -113,6 +113,7 @@ namespace Movipas.Tests
                 Valid(lowScore: -1),
                 Valid(lowScore: Util.MaxScore + 1),
                 Valid(footer: "XYZ" + Resources.FileFooter.Substring(3)),
+                Valid().Take(40).ToArray(),
             };
             foreach (byte[] bad in badFiles)
             {
@@ -120,7 +121,8 @@ namespace Movipas.Tests
                 Util.LoadHiScore();
                 Assert.All(Util.HiScores, score => Assert.Equal(Util.DefaultHiScore, score));
             }
-            File.WriteAllBytes(SaveFilePath, Valid().Take(40).ToArray());
+            // Only a version 2 file cut inside its footer gets past the size check.
+            File.WriteAllBytes(SaveFilePath, Valid().SkipLast(1).ToArray());
             Assert.Throws<EndOfStreamException>(() => Util.LoadHiScore());
         }
 

@@ -1839,13 +1839,11 @@ namespace Movipas.Scene
                         }
                         else if (!pdt.Connect) { continue; }
                     }
-                    // The shake jitter is added to loc.X itself and carried along the row, because
-                    // loc.X is not reset until the next line.
-                    loc.X += (float)(quake * drawRand.NextDouble());
+                    // Each piece takes its own shake jitter; loc.X stays on the cell.
                     this.SpriteBatch.Draw
                         (
                             this.animeTextures[pdt.AnimeIndex],
-                            loc,
+                            new Vector2(loc.X + (float)(quake * drawRand.NextDouble()), loc.Y),
                             new Rectangle(pdt.AnimeLocation.X * this.pieceWidth,
                                           pdt.AnimeLocation.Y * this.pieceHeight,
                                           this.pieceWidth,
