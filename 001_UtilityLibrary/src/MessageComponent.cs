@@ -77,15 +77,15 @@ namespace UtilityLibrary
         /// </summary>
         protected override void Show()
         {
-            int? Number = Guide.EndShowMessageBox(AsyncResult);
+            int? button = Guide.EndShowMessageBox(AsyncResult);
             // A null result from EndShowMessageBox is stored as -1, so callers never see a
             // nullable value.
-            if (Number == null)
+            if (button == null)
             {
                 ResultButton = -1;
                 return;
             }
-            ResultButton = (int)Number;
+            ResultButton = (int)button;
         }
     }
 }
