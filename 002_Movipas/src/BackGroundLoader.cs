@@ -51,9 +51,9 @@ namespace Movipas
 			{
 				// For example, "ghost" loads "Layout\ghost\ghost_Scene".
 				this.SceneDatas[this.sceneLoadIndex] = this.Game.Content.Load<SceneData>(string.Format("Layout\\{0}\\{0}_Scene", animeNames[this.sceneLoadIndex]));
-				SceneData ghost = this.SceneDatas[this.sceneLoadIndex];
+				SceneData sceneData = this.SceneDatas[this.sceneLoadIndex];
 				// The "Anime" sequence is registered as soon as each scene loads.
-				ghost.AddPlaySeqData("Anime");
+				sceneData.AddPlaySeqData("Anime");
 				this.sceneLoadIndex++;
 			}
 			else if (this.bgLoadIndex < bgNames.Length)

@@ -154,9 +154,9 @@ namespace Movipas
                 return;
             }
 
-            ushort i = reader.ReadUInt16();
+            ushort version = reader.ReadUInt16();
             // Files written by a newer version are rejected; older ones are read.
-            if (i > Util.FileVersion)
+            if (version > Util.FileVersion)
             {
                 return;
             }
@@ -174,7 +174,7 @@ namespace Movipas
 
             // Only version 2 files and later carry the level byte; version 1 files fall back to
             // level 0.
-            if (i > 1)
+            if (version > 1)
             {
                 // The level is assigned before the footer is checked, so it stays set even if the
                 // footer does not match.

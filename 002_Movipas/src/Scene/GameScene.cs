@@ -1708,7 +1708,7 @@ namespace Movipas.Scene
         {
             // Sample clips are shown at half size (128 x 72), stacked every 108 pixels starting at
             // (155, 128). DrawHint depends on this same layout.
-            Rectangle rect = new Rectangle(155, 128, 128, 72);
+            Rectangle rect = new Rectangle(155, SampleY, 128, 72);
             for (var d = 0; d < this.renderTargets.Length; d++)
             {
                 // Render target contents are read here after DrawAnime has drawn into them. Draw
@@ -1724,7 +1724,7 @@ namespace Movipas.Scene
         /// <param name="completePanel">パネルが完成している動画を再生するときは true</param>
         private void DrawSampleMovie(bool completePanel)
         {
-            Rectangle rect = new Rectangle(155, 128, 128, 72);
+            Rectangle rect = new Rectangle(155, SampleY, 128, 72);
             for (var d = 0; d < this.renderTargets.Length; d++)
             {
                 // Completed clips are drawn in colour in the normal pass and incomplete ones in
@@ -1931,8 +1931,8 @@ namespace Movipas.Scene
                 drawLocation.Y = (float)(Util.Graphics.PreferredBackBufferHeight - (Util.Graphics.PreferredBackBufferHeight * this.messageDrawTime.TotalMilliseconds / 500.0));
             }
             SpriteBatch.Begin();
-            // The alpha of 128 reuses SampleY's value to dim the screen by about half.
-            SpriteBatch.Draw(this.colorTexture, new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight), new Color(Color.Black, (byte)SampleY));
+            // An alpha of 128 dims the screen by about half.
+            SpriteBatch.Draw(this.colorTexture, new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight), new Color(Color.Black, 128));
             this.startLabel.Draw(SpriteBatch, drawLocation);
             SpriteBatch.End();
         }
@@ -1949,7 +1949,7 @@ namespace Movipas.Scene
                 drawLocation.Y = (float)(Util.Graphics.PreferredBackBufferHeight * (OverDrawTime.TotalMilliseconds - this.messageDrawTime.TotalMilliseconds) / OverDrawTime.TotalMilliseconds - Util.Graphics.PreferredBackBufferHeight);
             }
             SpriteBatch.Begin();
-            SpriteBatch.Draw(this.colorTexture, new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight), new Color(Color.Black, (byte)SampleY));
+            SpriteBatch.Draw(this.colorTexture, new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight), new Color(Color.Black, 128));
             this.overLabel.Draw(SpriteBatch, drawLocation);
             SpriteBatch.End();
         }
@@ -1984,33 +1984,33 @@ namespace Movipas.Scene
             if (time < 0f) { time = 0f; }
             var animePdt = this.stagePieces[this.cursorLocation.Y, this.cursorLocation.X];
             if (animePdt.IsDisable) { return; }
-            var stageWidth = 64;
-            var stageHeight = ScoreHeight;
+            var sampleWidth = 64;
+            var sampleHeight = 36;
             var dstX = this.stageRect.Left + (this.cursorLocation.X * this.pieceWidth);
             var dstY = this.stageRect.Top + (this.cursorLocation.Y * this.pieceHeight);
             // The source is the matching quarter of the half-size sample clip (64 x 36) in the
             // left column.
-            var srcX = 155 + (animePdt.AnimeLocation.X * stageWidth);
-            var srcY = 128 + (108 * animePdt.AnimeIndex) + (animePdt.AnimeLocation.Y * stageHeight);
+            var srcX = 155 + (animePdt.AnimeLocation.X * sampleWidth);
+            var srcY = SampleY + (108 * animePdt.AnimeIndex) + (animePdt.AnimeLocation.Y * sampleHeight);
             //移動場所を求める
-            float  n = time / HintMoveTime.Ticks;
-            var x = (int)(srcX + ((dstX - srcX) * n));
-            var y = (int)(srcY + ((dstY - srcY) * n));
-            var w = (int)(stageWidth + ((this.pieceWidth - stageWidth) * n));
-            var h = (int)(stageHeight + ((this.pieceHeight - stageHeight) * n));
+            float rate = time / HintMoveTime.Ticks;
+            var x = (int)(srcX + ((dstX - srcX) * rate));
+            var y = (int)(srcY + ((dstY - srcY) * rate));
+            var w = (int)(sampleWidth + ((this.pieceWidth - sampleWidth) * rate));
+            var h = (int)(sampleHeight + ((this.pieceHeight - sampleHeight) * rate));
             //点滅色を求める
             var blinkTime = this.hintBlinkTime.Ticks;
-            var blinkHelf = HintBlinkTime.Ticks / 2;
+            var blinkHalf = HintBlinkTime.Ticks / 2;
             byte alpha = 64;
             // Triangle wave: the extra alpha goes 64 to 0 and back to 64 over one blink period.
             // Adding it to a base of 64 keeps the final alpha between 64 and 128.
-            if (blinkTime < blinkHelf)
+            if (blinkTime < blinkHalf)
             {
-                alpha -= (byte)(alpha * blinkTime / blinkHelf);
+                alpha -= (byte)(alpha * blinkTime / blinkHalf);
             }
             else
             {
-                alpha = (byte)(alpha * (blinkTime - blinkHelf) / blinkHelf);
+                alpha = (byte)(alpha * (blinkTime - blinkHalf) / blinkHalf);
             }
             SpriteBatch.Begin();
             SpriteBatch.Draw(hintTexture, new Rectangle(x, y, w, h), null, new Color(Color.Yellow, (byte)(64 + alpha)));

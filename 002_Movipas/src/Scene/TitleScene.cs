@@ -325,13 +325,13 @@ namespace Movipas.Scene
         {
             // If storage is missing or the high-score load throws, the storage is dropped and the
             // flow goes back to controller selection.
-            TitleMode nowMode = TitleMode.SelectController;
+            TitleMode nextMode = TitleMode.SelectController;
             if (Util.StorageComponent.IsConnected)
             {
                 try
                 {
                     Util.LoadHiScore();
-                    nowMode = TitleMode.SignIn;
+                    nextMode = TitleMode.SignIn;
                     // The cursor is re-synced because loading the high score can change the saved
                     // GameLevel.
                     this.selectMenu = (MenuType)Util.GameLevel;
@@ -341,7 +341,7 @@ namespace Movipas.Scene
                     Util.StorageComponent.DisposeStorage();
                 }
             }
-            this.Mode = nowMode;
+            this.Mode = nextMode;
         }
         #endregion
 
