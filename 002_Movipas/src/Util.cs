@@ -48,8 +48,7 @@ namespace Movipas
         {
             get
             {
-                return (UtilityLibrary.Input.VirtualPadState)
-                        (0 <= Util.ControllerIndex
+                return (0 <= Util.ControllerIndex
                       && Util.ControllerIndex <= 3 ?
                             Util.Input.VirtualPadStates[Util.ControllerIndex] : null);
             }
@@ -80,7 +79,7 @@ namespace Movipas
                 if (0 <= Util.ControllerIndex && Util.ControllerIndex <= 3)
                 {
                     return Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers[(PlayerIndex)
-                                (byte)ControllerIndex];
+                                ControllerIndex];
                 }
                 else
                 {

@@ -164,7 +164,7 @@ namespace Movipas.Scene
 			this.SpriteBatch.Draw(
 					this.colorTexture,
 					new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight),
-					new Color(Color.Black, (byte)96)
+					new Color(Color.Black, 96)
 					);
 			// DEAD LINE
 			Util.DrawLine(this.SpriteBatch, this.colorTexture, new Point(640, 100 + 40), 330);
@@ -194,7 +194,7 @@ namespace Movipas.Scene
 			this.SpriteBatch.Draw(
 					this.colorTexture,
 					new Rectangle(0, 0, Util.Graphics.PreferredBackBufferWidth, Util.Graphics.PreferredBackBufferHeight),
-					new Color(Color.Black, (byte)192)
+					new Color(Color.Black, 192)
 					);
 			this.controller.Draw(this.SpriteBatch);
 		}
