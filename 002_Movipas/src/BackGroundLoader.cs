@@ -39,8 +39,7 @@ namespace Movipas
 			this.sceneLoadIndex = 0;
 			this.bgLoadIndex = 0;
 			this.SceneDatas = new SceneData[animeNames.Length];
-			// Sized to match the five entries in bgNames.
-			this.BGTextures = new Texture2D[5];
+			this.BGTextures = new Texture2D[bgNames.Length];
 
 			base.Initialize();
 		}

@@ -184,7 +184,7 @@ namespace Movipas.Scene
             if (padState.Buttons.Start.Repeat ||
                 padState.Buttons.A.Repeat)
             {
-                Util.SoundComponent.PlaySoundEffect("Erase");
+                Util.SoundComponent.PlaySoundEffect(CueName.MenuSelectSE);
                 return false;
             }
 
@@ -197,7 +197,7 @@ namespace Movipas.Scene
                     (MenuType)(((int)this.selectMenu - 1 + (int)MenuType.Count) %
                                (int)MenuType.Count);
 
-                Util.SoundComponent.PlaySoundEffect("CursorMenu");
+                Util.SoundComponent.PlaySoundEffect(CueName.CursorMenuSE);
             }
             else if (padState.DPad.Down.Repeat ||
                      padState.ThumbSticks.Left.Down.Repeat)
@@ -206,7 +206,7 @@ namespace Movipas.Scene
                     (MenuType)(((int)this.selectMenu + 1) %
                                (int)MenuType.Count);
 
-                Util.SoundComponent.PlaySoundEffect("CursorMenu");
+                Util.SoundComponent.PlaySoundEffect(CueName.CursorMenuSE);
             }
             // This keeps selectMenu inside 0..Count-1 even if it held an out-of-range value before
             // this call.

@@ -462,7 +462,7 @@ namespace Movipas.Scene
         /// <summary>
         /// モード
         /// </summary>
-        private GameMode mode = 0;
+        private GameMode mode = GameMode.Init;
         /// <summary>
         /// ゲームモード
         /// </summary>
@@ -501,7 +501,7 @@ namespace Movipas.Scene
                         this.quake = 0;
                         this.messageDrawTime = OverDrawTime;
                         this.avatarAnime = this.cryAvatarAnime;
-                        this.PlayBGM("GameOver");
+                        this.PlayBGM(CueName.GameOverBGM);
                         this.PresenceMode = GamerPresenceMode.GameOver;
                         break;
                 }
@@ -510,11 +510,11 @@ namespace Movipas.Scene
         /// <summary>
         /// セーブモード
         /// </summary>
-        SaveMode saveMode = 0;
+        SaveMode saveMode = SaveMode.Wait;
         /// <summary>
         /// データを保存中か
         /// </summary>
-        private bool IsSaving => (this.saveMode != 0 && this.saveMode != SaveMode.End);
+        private bool IsSaving => (this.saveMode != SaveMode.Wait && this.saveMode != SaveMode.End);
         /// <summary>
         /// セーブを終了しているか
         /// </summary>
@@ -559,9 +559,9 @@ namespace Movipas.Scene
         {
             this.score += addScore;
             // The cap matches the eight digits of the score display. Reaching it ends the game.
-            if (this.score > 9999_9999)
+            if (this.score > Util.MaxScore)
             {
-                this.score = 9999_9999;
+                this.score = Util.MaxScore;
                 this.Mode = GameMode.Over;
             }
             // The high score for this difficulty updates live, so the display tracks the current
@@ -598,7 +598,7 @@ namespace Movipas.Scene
         /// <summary>
         /// BGM名
         /// </summary>
-        protected override string BGMName => "Main";
+        protected override string BGMName => CueName.MainBGM;
         /// <summary>
         /// 生成
         /// </summary>
@@ -1064,7 +1064,7 @@ namespace Movipas.Scene
                     // Every enabled piece of this clip on the whole board starts fading, including
                     // stray duplicates, not just the completed block.
                     this.ErasePiece(pdt.AnimeIndex);
-                    Util.SoundComponent.PlaySoundEffect("Erase");
+                    Util.SoundComponent.PlaySoundEffect(CueName.EraseSE);
                 }
             }
         }
@@ -1182,7 +1182,7 @@ namespace Movipas.Scene
                     // Worked example: level 1 needs 10 rises to reach level 2, and level 9 needs
                     // 30 to reach level 10.
                     this.restSpeedUpCount = SpeedUpCounts[this.speedLevel - 1];
-                    Util.SoundComponent.PlaySoundEffect("SpeedUp");
+                    Util.SoundComponent.PlaySoundEffect(CueName.SpeedUpSE);
                 }
             }
             //カーソル位置をスクロールさせる
@@ -1235,11 +1235,11 @@ namespace Movipas.Scene
             }
             this.AddPiece();
             this.restAddTime = AddTimes[this.speedLevel - 1];
-            Util.SoundComponent.PlaySoundEffect("ShiftUp");
+            Util.SoundComponent.PlaySoundEffect(CueName.ShiftUpSE);
             //ピンチならピンチBGMに切り替える
             if (this.IsPinch && this.Mode != GameMode.Over)
             {
-                PlayBGM("Pinch");
+                PlayBGM(CueName.PinchBGM);
             }
         }
         /// <summary>
@@ -1378,22 +1378,22 @@ namespace Movipas.Scene
             if (dPad.Left.Repeat || thumbL.Left.Repeat)
             {
                 this.cursorLocation.X--;
-                soundName = "CursorGame";
+                soundName = CueName.CursorGameSE;
             }
             else if (dPad.Up.Repeat || thumbL.Up.Repeat)
             {
                 this.cursorLocation.Y--;
-                soundName = "CursorGame";
+                soundName = CueName.CursorGameSE;
             }
             else if (dPad.Right.Repeat || thumbL.Right.Repeat)
             {
                 this.cursorLocation.X++;
-                soundName = "CursorGame";
+                soundName = CueName.CursorGameSE;
             }
             else if (dPad.Down.Repeat || thumbL.Down.Repeat)
             {
                 this.cursorLocation.Y++;
-                soundName = "CursorGame";
+                soundName = CueName.CursorGameSE;
             }
             else if (padState.Buttons.A.Repeat)
             {
@@ -1401,19 +1401,19 @@ namespace Movipas.Scene
                 if (this.selectLocation == cursorLocation)
                 {
                     this.selectLocation = UnSelectLocation;
-                    soundName = "Select";
+                    soundName = CueName.SelectSE;
                 }
                 else if (this.IsSelect(cursorLocation))
                 {
                     if (this.selectLocation == UnSelectLocation)
                     {
                         this.selectLocation = cursorLocation;
-                        soundName = "Select";
+                        soundName = CueName.SelectSE;
                     }
                     else
                     {
                         this.SwapPiece();
-                        soundName = "Change";
+                        soundName = CueName.ChangeSE;
                     }
                 }
             }
@@ -1422,7 +1422,7 @@ namespace Movipas.Scene
                 if (this.selectLocation != UnSelectLocation)
                 {
                     this.selectLocation = UnSelectLocation;
-                    soundName = "Select";
+                    soundName = CueName.SelectSE;
                 }
             }
             //音を再生する

@@ -53,7 +53,7 @@ namespace Movipas.Scene
         #region BGM名
         protected override string BGMName
         {
-            get { return "Title"; }
+            get { return CueName.TitleBGM; }
         }
         #endregion
 
@@ -298,7 +298,7 @@ namespace Movipas.Scene
                 UtilityLibrary.Input.VirtualPadState padState = pair.Value;
                 if (padState.Buttons.Start.Repeat)
                 {
-                    Util.SoundComponent.PlaySoundEffect("Erase");
+                    Util.SoundComponent.PlaySoundEffect(CueName.MenuSelectSE);
                     Util.ControllerIndex =
                         pair.Key;
 
@@ -416,7 +416,7 @@ namespace Movipas.Scene
                             Microsoft.Xna.Framework.GamerServices.GamerPresenceMode.None;
                         break;
                 }
-                Util.SoundComponent.PlaySoundEffect("Erase");
+                Util.SoundComponent.PlaySoundEffect(CueName.MenuSelectSE);
             }
             else if (padState.DPad.Up.Repeat ||
                      padState.ThumbSticks.Left.Up.Repeat)
@@ -424,7 +424,7 @@ namespace Movipas.Scene
                 this.selectMenu =
                     (MenuType)(((int)this.selectMenu - 1 + (int)MenuType.Count) %
                                (int)MenuType.Count);
-                Util.SoundComponent.PlaySoundEffect("CursorMenu");
+                Util.SoundComponent.PlaySoundEffect(CueName.CursorMenuSE);
                 // Moving the cursor counts as activity and delays the idle return to the logo
                 // scene. Confirming does not reset the timer, because the scene is changing
                 // anyway.
@@ -436,7 +436,7 @@ namespace Movipas.Scene
                 this.selectMenu =
                     (MenuType)(((int)this.selectMenu + 1) %
                                (int)MenuType.Count);
-                Util.SoundComponent.PlaySoundEffect("CursorMenu");
+                Util.SoundComponent.PlaySoundEffect(CueName.CursorMenuSE);
                 this.TimerReset();
             }
             this.selectMenu = (MenuType)((int)this.selectMenu % (int)MenuType.Count);
