@@ -113,7 +113,8 @@ namespace Movipas.Tests
         {
             Rectangle start = default;
             Run(ToGame, SetBoard(Empty, Empty, Empty, Empty, "111 . . . .", Empty, Empty, "211 . . . ."),
-                (Action)(() => SetField(Game, "cursorLocation", new Point(0, 4))), "wait 1",
+                // No hint is tracked yet, so the one on the cursor's piece starts afresh.
+                (Action)(() => { SetField(Game, "cursorLocation", new Point(0, 4)); SetField(Game, "hintAnimeIndex", -1); }), "wait 1",
                 (Action)(() => start = Drawn.Single(d => d.Texture?.Name == "Game/Hint").Destination), "wait 20");
             Assert.Equal(new Rectangle(320, 360, 128, 72), start);
             Assert.Equal(new Rectangle(219, 272, 64, 36), Drawn.Single(d => d.Texture?.Name == "Game/Hint").Destination);
