@@ -659,7 +659,6 @@ namespace Movipas.Scene
         /// </summary>
         public override void Initialize()
         {
-            SceneDataLibrary.SceneData[] sceneDatas = Util.BackGroundLoader.SceneDatas;
             //デフォルトのスケールを設定
             drawData.Scale = new Vector2(Scale, Scale);
             //スピードレベル初期化
